@@ -358,6 +358,7 @@ public class MainController : MonoBehaviour
     void InitiatePostGameComics()
     {
         comicPlayer.Play(levelSetup.afterFinishComics, levelSetup.comicFlipSound, false);
+        levelSetup.afterFinishComics = null; // played once, so after them the finish shows the victory menu
 
         if (levelSetup.playCredits)
         {
