@@ -23,7 +23,7 @@ public class MaggotPoints {
 	public void Init(float fToughness, float fLength)
 	{		
 		// Higher toughness gives a smaller step and more overlapping sine terms; toughness above 1
-		// leaves the arrays unset.
+		// gets the hardest wave.
 		if (fToughness < 0.25f)
 		{
 			fStep = 0.3f;
@@ -61,7 +61,7 @@ public class MaggotPoints {
 				controlPoints[i].y = 0.5f + (Mathf.Sin(i*Mathf.PI*0.12f) * 0.75f - 0.5f - 1.25f*Mathf.Sin(i*Mathf.PI*0.08f)) * 0.75f;
 			}	
 		}
-		else if (fToughness <= 1.0f)
+		else
 		{
 			fStep = 0.2f;
 			iElements = (int)(fLength / fStep);
