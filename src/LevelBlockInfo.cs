@@ -17,7 +17,7 @@ public class LevelBlockInfo : MonoBehaviour {
 	
 	/// <summary>
 	/// Returns the segment whose start offset is at or below the given offset; an offset equal to
-	/// endOffset matches no segment, logs an error and falls back to segment 0.
+	/// endOffset falls in the last segment.
 	/// </summary>
 	private int GetIndex(float offset) {
 		if(offset < 0 || offset > endOffset) {
@@ -25,7 +25,7 @@ public class LevelBlockInfo : MonoBehaviour {
 		}
 
 		for(int i=1; i<offsets.Length; ++i) {
-			if(offset < offsets[i]) return i-1;
+			if(offset < offsets[i] || i == offsets.Length-1) return i-1;
 		}
 		Debug.LogError("Failed to find offset: " + offset);
 		return 0;

@@ -17,6 +17,8 @@ public class LevelSetup : MonoBehaviour {
 	void Start () {
 		// Loads the shared scene on top of this one so both sets of objects exist together.
 		Application.LoadLevelAdditive("Shared Assets");
+		foreach(LevelBlockInfo block in levels[0].roadBlocks)
+			ApplyRoadProperties(block.transform, levels[0].roadFog);
 	}
 	
 	/// <summary>

@@ -18,6 +18,7 @@ public class RoadBuilder
 				levelSetup = levelSetup_;
 				LevelInfo levelInfo = levelSetup.levels [0];
 				blockInfos = levelInfo.roadBlocks;
+				foreach (LevelBlockInfo blockInfo in blockInfos) blockInfo.Init ();
 				gameCurve = new GameCurve (this);
 		}
 
