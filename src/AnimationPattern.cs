@@ -88,10 +88,10 @@ public class AnimationPattern
             return data[index++];
         if (GameSettings.GetInstance().challengeMode)
         {
-            // Each rebuild raises the difficulty by one, capped at 6.
+            // Each rebuild raises the difficulty by one, capped at the last level, 5.
             ++GameSettings.GetInstance().difficultyLevel;
-            if (GameSettings.GetInstance().difficultyLevel > 6)
-                GameSettings.GetInstance().difficultyLevel = 6;
+            if (GameSettings.GetInstance().difficultyLevel > GameSettings.kDifficultyLevelCount - 1)
+                GameSettings.GetInstance().difficultyLevel = GameSettings.kDifficultyLevelCount - 1;
             index = 0;
             Build(false);
             return data[index++];
