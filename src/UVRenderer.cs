@@ -5,6 +5,7 @@ public class UVRenderer : MonoBehaviour
 {
 	public void Update()
 	{
+		RenderUV(GetComponent<MeshFilter>().sharedMesh, renderer.lightmapIndex, renderer.lightmapTilingOffset);
 	}
 
 	/// <summary>
