@@ -58,6 +58,7 @@ public class LogoScreen : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (isDoneTime >= 0) return;
         float duration = 6f;
 
         // Closes after 6 real seconds or on a tap, whichever comes first.
