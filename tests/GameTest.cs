@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: a new engine with the example's scenes, and the game's static state as a new
+/// app run has it (static fields outlive scene loads, as in Unity).
+/// </summary>
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        SetStatic(typeof(GameSettings), "instance", null);
+        SetStatic(typeof(LogoScreen), "display", true);
+        SetStatic(typeof(LogoScreen), "isDoneTime", 0f);
+        AudioPlayer.muteAll = false;
+        Scenes.lite = false;
+        Driver.Reset();
+        Scenes.Register();
+    }
+
+    static void SetStatic(System.Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+    }
+
+    protected static void Load(string scene)
+    {
+        Driver.LoadScene(scene);
+    }
+
+    protected static void Wait(float seconds)
+    {
+        Host.Wait(seconds);
+    }
+
+    protected static void Tap(float x, float y)
+    {
+        Host.Command("tap " + x + " " + y);
+    }
+
+    protected static void Key(KeyCode key)
+    {
+        Driver.PressKey(key);
+        Driver.Step(Host.kFrame);
+    }
+
+    protected static T Find<T>() where T : Object
+    {
+        return (T)Object.FindObjectsOfType(typeof(T)).FirstOrDefault();
+    }
+
+    protected static List<string> Shown()
+    {
+        return Driver.Visible().Select(i => i.name).ToList();
+    }
+
+    protected static bool Printed(string line)
+    {
+        return Driver.Printed.Contains(line);
+    }
+}
