@@ -37,12 +37,12 @@ public class RoadBlock
 
 		public Vector3 GetPosition (float offset)
 		{
-				return gameObject.transform.TransformPoint (info.GetPosition (offset - startOffset));
+				return gameObject.transform.TransformPoint (info.GetPosition (Mathf.Min (offset - startOffset, info.endOffset)));
 		}
 
 		public Vector3 GetNormal (float offset)
 		{
-				return gameObject.transform.TransformDirection (info.GetNormal (offset - startOffset));
+				return gameObject.transform.TransformDirection (info.GetNormal (Mathf.Min (offset - startOffset, info.endOffset)));
 		}
 
 		public void Clear ()
