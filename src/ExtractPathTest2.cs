@@ -9,6 +9,7 @@ public class ExtractPathTest2 : MonoBehaviour
 		// Placed at the origin so the copy's position comes only from the stored end and start
 		// matrices.
 		levelBlock.gameObject.transform.position = Vector3.zero;
+		levelBlock.Init();
 		Matrix4x4 mtransform = levelBlock.gameObject.transform.localToWorldMatrix;
 
 		mtransform = mtransform * levelBlock.matEnd * levelBlock.matStartInverse;
