@@ -16,8 +16,7 @@ public static class RoadBlocks
 
     /// <summary>
     /// A road 3 wide and 8 steps of 0.97 long whose heading turns by turn degrees (positive to the
-    /// right) along a circular arc. The odd length keeps block ends (from -10 on) off the round
-    /// offsets the level queries: LevelBlockInfo can't place an offset at exactly its end.
+    /// right) along a circular arc.
     /// </summary>
     static LevelBlockInfo Block(string name, float turn)
     {
