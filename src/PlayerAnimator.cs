@@ -692,7 +692,7 @@ public class PlayerAnimator : MonoBehaviour
         {
             // Appending before removing keeps the queue non-empty, so InsertAction continues from
             // the last action instead of restarting at offset 0.
-            InsertAction(currentOffset);
+            while (InsertAction(currentOffset) && animationPattern.HasNext()) { }
 
             PlayerAction action = (PlayerAction)actions[0];
             actions.Remove(action);
