@@ -314,7 +314,7 @@ public class MaggotIcons {
 				rightMaggotArrow.renderer.material.color = new Color(1,1,1,1);
 			}
 			
-			rightMaggotArrow.renderer.material = matMaggotArrowYellow;
+			rightMaggotArrow.renderer.material = fMaggotPressTime == 0 && Mathf.Abs(fMaggotLineDiff) < 0.5f ? matMaggotArrowGreen : matMaggotArrowYellow;
 			rightMaggotArrow.transform.position = temp;
 			// 57.29578 converts radians to degrees, so the arrow tilts with the tracing error.
 			rightMaggotArrow.transform.localEulerAngles = new Vector3(0.0f, 270.0f, bMaggotLineRequired ? (fMaggotLineDiff * 57.29578f) * -0.5f + 180.0f : 180.0f); 
