@@ -21,7 +21,7 @@ public class InGameTutorialArrowCounter
     public GameObject SpawnArrow(bool rightSide, Transform parent, InGameTutorialArrow.Type type)
     {
         // Arrows appear only on the first two levels and never in challenge mode.
-        if (GameSettings.GetInstance().levelIndex > 1 || GameSettings.GetInstance().challengeMode)
+        if (GameSettings.GetInstance().levelIndex > 2 || GameSettings.GetInstance().challengeMode)
         {
             return null;
         }
