@@ -22,7 +22,7 @@ public class InfoTextAnimator : MonoBehaviour
     {
         if (bAnimate == true)
         {
-            float fTemp = fAnimationTime / animationDuration;
+            float fTemp = Mathf.Min(fAnimationTime / animationDuration, 1.0f);
             // Quartic ease: the extra scale starts at animationScale and falls fast near the end
             // to 0.
             float fScaleFactor = (1.0f - fTemp * fTemp * fTemp * fTemp) * animationScale;
@@ -30,12 +30,12 @@ public class InfoTextAnimator : MonoBehaviour
 
             // The tilt falls from 1.1 times the angle to 0.1 times it, so the text stays slightly
             // tilted afterwards.
-            fScaleFactor = (1.0f - fAnimationTime / animationDuration) * fAnimationAngle + fAnimationAngle * 0.1f;
+            fScaleFactor = (1.0f - fTemp) * fAnimationAngle + fAnimationAngle * 0.1f;
             transform.eulerAngles = new Vector3(0.0f, 0.0f, fScaleFactor);
 
             fAnimationTime += Time.deltaTime;
 
-            if (fAnimationTime > animationDuration)
+            if (fTemp >= 1.0f)
             {
                 bAnimate = false;
             }
