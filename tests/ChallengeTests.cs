@@ -16,30 +16,22 @@ public class ChallengeTests : GameTest
     [Fact]
     public void InfiniteRunRisesToTheTopLevel()
     {
+        MainController main = StartLevel(1, 3, true);
         GameSettings settings = GameSettings.GetInstance();
-        settings.difficultyLevel = 3;
-        settings.challengeMode = true;
-        settings.levelIndex = 1;
-        Load("Level 1");
-        Wait(0.1f);
-        MainController main = Find<MainController>();
         PlayerAnimator hero = Find<PlayerAnimator>();
         object pattern = Field(hero, "animationPattern").GetValue(hero);
-        FieldInfo offsetField = Field(main, "currentOffset"), targetField = Field(main, "targetHitPosition"), dataField = Field(pattern, "data");
+        FieldInfo dataField = Field(pattern, "data");
         object data = dataField.GetValue(pattern);
         ArrayList actions = (ArrayList)Field(hero, "actions").GetValue(hero);
         List<int> rebuilds = new List<int>();
         List<float> speeds = new List<float>();
         int firstPatternTop = 0;
-        float offset = (float)offsetField.GetValue(main);
+        float offset = Offset(main);
         for (int frame = 1; frame < 9000 && rebuilds.Count < 3; frame++)
         {
-            float target = (float)targetField.GetValue(main);
-            main.icons.SimulateClicks(offset, ref target);
-            targetField.SetValue(main, target);
-            Driver.Step(Host.kFrame);
+            AutoplayFrame(main);
             float previous = offset;
-            offset = (float)offsetField.GetValue(main);
+            offset = Offset(main);
             if (frame % 1500 == 600 && frame < 6000)
             {
                 speeds.Add((offset - previous) / Host.kFrame);

@@ -5,19 +5,6 @@ using Xunit;
 
 public class EnemyTests : GameTest
 {
-    // Starts "Level N" at medium difficulty as the menu would, and runs its first two frames (Shared Assets loads in the first).
-    static MainController StartLevel(int level)
-    {
-        GameSettings.GetInstance().levelIndex = level;
-        Load("Level " + level);
-        Wait(2 * Host.kFrame);
-        return Find<MainController>();
-    }
-
-    static float Offset(MainController main)
-    {
-        return (float)typeof(MainController).GetField("currentOffset", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
-    }
 
     static void WaitUntil(MainController main, float offset)
     {
@@ -50,9 +37,7 @@ public class EnemyTests : GameTest
         MainController main = StartLevel(2);
         for (int i = 0; i < 12 * 30; i++)
         {
-            float target = 1.5f;
-            main.icons.SimulateClicks(Offset(main), ref target);
-            Wait(Host.kFrame);
+            AutoplayFrame(main);
         }
         Assert.True(main.icons.GetScore() > 0);
         Assert.Equal(0, Impacts());

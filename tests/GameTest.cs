@@ -49,6 +49,33 @@ public abstract class GameTest
         Driver.Step(Host.kFrame);
     }
 
+    // Sets GameSettings as the menu does, loads "Level N" and runs its first two frames (Shared Assets loads in the first).
+    protected static MainController StartLevel(int level, int difficulty = 2, bool challenge = false)
+    {
+        GameSettings settings = GameSettings.GetInstance();
+        settings.levelIndex = level;
+        settings.difficultyLevel = difficulty;
+        settings.challengeMode = challenge;
+        Load("Level " + level);
+        Wait(2 * Host.kFrame);
+        return Find<MainController>();
+    }
+
+    protected static float Offset(MainController main)
+    {
+        return (float)typeof(MainController).GetField("currentOffset", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+    }
+
+    // One frame of autoplay (job 27): Icons.SimulateClicks taps the next note's lane, then the frame runs.
+    protected static void AutoplayFrame(MainController main)
+    {
+        FieldInfo target = typeof(MainController).GetField("targetHitPosition", BindingFlags.NonPublic | BindingFlags.Instance);
+        float position = (float)target.GetValue(main);
+        main.icons.SimulateClicks(Offset(main), ref position);
+        target.SetValue(main, position);
+        Driver.Step(Host.kFrame);
+    }
+
     protected static T Find<T>() where T : Object
     {
         return (T)Object.FindObjectsOfType(typeof(T)).FirstOrDefault();

@@ -7,27 +7,12 @@ public class InLevelMenuTests : GameTest
 {
     const string kFinished = "Log: FINISH LEVEL -- DISABLE STUFF";
 
-    // Starts "Level N" as the menu would, and runs its first two frames (Shared Assets loads in the first).
-    static MainController StartLevel(int level, int difficulty = 2, bool challenge = false)
-    {
-        GameSettings settings = GameSettings.GetInstance();
-        settings.levelIndex = level;
-        settings.difficultyLevel = difficulty;
-        settings.challengeMode = challenge;
-        Load("Level " + level);
-        Wait(2 * Host.kFrame);
-        return Find<MainController>();
-    }
-
     // Autoplay (job 27) until the level ends (a menu or the end comics show).
     static void PlayToEnd(MainController main)
     {
-        FieldInfo offset = typeof(MainController).GetField("currentOffset", BindingFlags.NonPublic | BindingFlags.Instance);
         for (int i = 0; i < 200 * 30 && !main.pauseMenu.IsVictory() && !main.pauseMenu.IsLost() && !main.comicPlayer.IsPlaying(); i++)
         {
-            float target = 1.5f;
-            main.icons.SimulateClicks((float)offset.GetValue(main), ref target);
-            Wait(Host.kFrame);
+            AutoplayFrame(main);
         }
     }
 

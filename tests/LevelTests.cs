@@ -15,20 +15,6 @@ public class LevelTests : GameTest
 
     static object Get(object owner, string field) => owner.GetType().GetField(field, kFields).GetValue(owner);
 
-    // Sets GameSettings as the menu does, loads "Level N" and runs its first two frames (Shared Assets loads in the first).
-    static MainController Start(int level, int difficulty = 2, bool challenge = false)
-    {
-        GameSettings settings = GameSettings.GetInstance();
-        settings.levelIndex = level;
-        settings.difficultyLevel = difficulty;
-        settings.challengeMode = challenge;
-        Load("Level " + level);
-        Wait(2 * Host.kFrame);
-        return Find<MainController>();
-    }
-
-    static float Offset(MainController main) => (float)Get(main, "currentOffset");
-
     static float Ahead(MainController main, ActionIcon note) => note.offset - Offset(main);
 
     static List<ActionIcon> Notes(MainController main) => ((ArrayList)Get(main.icons, "icons")).Cast<ActionIcon>().ToList();
@@ -46,12 +32,12 @@ public class LevelTests : GameTest
     {
         if (autoplay)
         {
-            FieldInfo target = typeof(MainController).GetField("targetHitPosition", kFields);
-            float position = (float)target.GetValue(main);
-            main.icons.SimulateClicks(Offset(main), ref position);
-            target.SetValue(main, position);
+            AutoplayFrame(main);
         }
-        Driver.Step(Host.kFrame);
+        else
+        {
+            Driver.Step(Host.kFrame);
+        }
     }
 
     static void Until(MainController main, Func<bool> done, bool autoplay = true)
@@ -105,7 +91,7 @@ public class LevelTests : GameTest
     [Fact]
     public void LevelStartDressesTheLevelAndPlaysItsMusicAndRain()
     {
-        Start(3);
+        StartLevel(3);
         LevelInfo info = GameObject.Find("_LevelSetup").GetComponent<LevelSetup>().levels[0];
         Assert.True(Printed("Scene: Shared Assets"));
         Assert.Equal(info.levelGenerationSeed, UnityEngine.Random.seed);
@@ -127,7 +113,7 @@ public class LevelTests : GameTest
     {
         Func<bool, string> run = challenge =>
         {
-            MainController main = Start(2, 2, challenge);
+            MainController main = StartLevel(2, 2, challenge);
             if (challenge)
             {
                 Assert.Equal((int)(Time.realtimeSinceStartup * 1000f), UnityEngine.Random.seed);
@@ -140,11 +126,11 @@ public class LevelTests : GameTest
         Assert.Null(Item("rain"));
         Assert.DoesNotContain("rain", Driver.Heard);
 
-        MainController story = Start(1);
+        MainController story = StartLevel(1);
         Wait(1);
         Assert.Equal("intro_comic1", Item("comic_quad").texture);
         Assert.Equal(0f, Offset(story));
-        Start(1, 2, true);
+        StartLevel(1, 2, true);
         Assert.Null(Item("comic_quad"));
     }
 
@@ -152,7 +138,7 @@ public class LevelTests : GameTest
     [Fact]
     public void HeroActionsAndNotesAreQueuedAhead()
     {
-        MainController main = Start(2);
+        MainController main = StartLevel(2);
         Assert.True(QueueEnd(main) > MainController.kMaxActionInitOffset);
         Assert.True(main.player.animation["RunRightLow-0"].enabled);
         HashSet<ActionIcon> seen = new HashSet<ActionIcon>();
@@ -178,7 +164,7 @@ public class LevelTests : GameTest
         List<int> counts = new List<int>();
         foreach (int difficulty in new[] { 0, 5 })
         {
-            MainController main = Start(2, difficulty);
+            MainController main = StartLevel(2, difficulty);
             HashSet<object> actions = new HashSet<object>();
             HashSet<ActionIcon> notes = new HashSet<ActionIcon>();
             List<string> expected = new List<string>();
@@ -209,7 +195,7 @@ public class LevelTests : GameTest
     [Fact]
     public void AStoryLevelEndsSixUnitsAfterItsLastAction()
     {
-        MainController main = Start(2);
+        MainController main = StartLevel(2);
         object pattern = Get(main.player.GetComponent<PlayerAnimator>(), "animationPattern");
         MethodInfo hasNext = pattern.GetType().GetMethod("HasNext");
         Until(main, () => !(bool)hasNext.Invoke(pattern, null));
@@ -226,7 +212,7 @@ public class LevelTests : GameTest
     [Fact]
     public void ATappedNoteScoresAndAMissedOneFails()
     {
-        MainController main = Start(1);
+        MainController main = StartLevel(1);
         for (int page = 0; page < LevelScenes.kIntroComicCount; page++)
         {
             Wait(0.5f);
@@ -256,7 +242,7 @@ public class LevelTests : GameTest
     [Fact]
     public void OnlyATapInTheWindowPresses()
     {
-        MainController main = Start(2);
+        MainController main = StartLevel(2);
         ActionIcon note = null;
         Until(main, () => (note = Notes(main).FirstOrDefault()) != null, false);
         float step = GameSettings.GetInstance().GetMovementSpeed() * Host.kFrame;
@@ -280,7 +266,7 @@ public class LevelTests : GameTest
     [Fact]
     public void HitsRaiseTheMultiplierAndErrorsCostIt()
     {
-        MainController main = Start(2);
+        MainController main = StartLevel(2);
         int streak = 0, factor = 1, score = 0;
         float success = 0;
         HashSet<ActionIcon> counted = new HashSet<ActionIcon>();
@@ -327,7 +313,7 @@ public class LevelTests : GameTest
     [Fact]
     public void StreakMessagesShowAndFade()
     {
-        MainController main = Start(2);
+        MainController main = StartLevel(2);
         Text2D text = main.icons.streakInfoText;
         Until(main, () => main.icons.GetScore() > 0);
         Assert.Equal("New longest streak - 1!", text.text);
@@ -350,7 +336,7 @@ public class LevelTests : GameTest
     [Fact]
     public void BloodBarPulsesPastFortyPercent()
     {
-        MainController main = Start(2);
+        MainController main = StartLevel(2);
         Func<float> blood = () => -main.icons.GetSuccessRate();
         Until(main, () =>
         {
@@ -381,7 +367,7 @@ public class LevelTests : GameTest
     {
         foreach (var run in new[] { Tuple.Create(2, false, true), Tuple.Create(3, false, false), Tuple.Create(2, true, false) })
         {
-            MainController main = Start(run.Item1, 2, run.Item2);
+            MainController main = StartLevel(run.Item1, 2, run.Item2);
             Until(main, () => Notes(main).Any(n => Ahead(main, n) < 2), false);
             Assert.Equal(run.Item3, Shown().Contains("tutorial_arrow_quad"));
         }
@@ -391,7 +377,7 @@ public class LevelTests : GameTest
     [Fact]
     public void TwoStarRunsBringTheDragonWhoseWaveIsTraced()
     {
-        MainController main = Start(2);
+        MainController main = StartLevel(2);
         Until(main, () => Lamps() == 1);
         Until(main, () => Lamps() == 3);
         Until(main, () => Shown().Contains("star_power_text"));
@@ -425,7 +411,7 @@ public class LevelTests : GameTest
     [Fact]
     public void StarRunsGrowAndAFailedStarStripsItsRun()
     {
-        MainController main = Start(2);
+        MainController main = StartLevel(2);
         List<ActionIcon> seen = new List<ActionIcon>();
         Until(main, () =>
         {
@@ -437,7 +423,7 @@ public class LevelTests : GameTest
         Assert.Equal(3, runs[0]);
         Assert.InRange(runs[1], 4, 6);
 
-        main = Start(2);
+        main = StartLevel(2);
         ActionIcon star = null;
         Until(main, () => (star = Notes(main).FirstOrDefault(n => n.star)) != null && Ahead(main, star) < MainController.kHitMaxOffset);
         Assert.Contains("note_glow", Shown());
@@ -451,7 +437,7 @@ public class LevelTests : GameTest
     [Fact]
     public void BonusEnemiesNeedTheWaveTraced()
     {
-        MainController main = Start(2);
+        MainController main = StartLevel(2);
         Until(main, () => Shown().Contains("star_power_text"));
         MaggotIcons dragon = main.icons.maggotIcons;
         Enemy[] bonus = (Enemy[])Get(dragon, "enemies");
@@ -480,7 +466,7 @@ public class LevelTests : GameTest
         Scenes.lite = true;
         Load("Menu");
         Wait(0.1f);
-        Start(2);
+        StartLevel(2);
         Assert.Contains(Driver.Visible(), i => i.kind == "gui.texture" && i.texture == "lite_banner");
         Tap(130, 300);
         Tap(240, 260);
@@ -491,7 +477,7 @@ public class LevelTests : GameTest
         Scenes.lite = false;
         Load("Menu");
         Wait(0.1f);
-        Start(2);
+        StartLevel(2);
         Assert.DoesNotContain(Driver.Visible(), i => i.texture == "lite_banner");
     }
 }

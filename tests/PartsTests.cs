@@ -406,15 +406,10 @@ public class PartsTests : GameTest
         Load("Level 2");
         Wait(0.2f);
         MainController main = Find<MainController>();
-        FieldInfo offset = typeof(MainController).GetField("currentOffset", BindingFlags.Instance | BindingFlags.NonPublic);
-        FieldInfo target = typeof(MainController).GetField("targetHitPosition", BindingFlags.Instance | BindingFlags.NonPublic);
         bool clicked = false, red = false;
         for (int i = 0; i < 450; i++)
         {
-            float hit = (float)target.GetValue(main);
-            main.icons.SimulateClicks((float)offset.GetValue(main), ref hit);
-            target.SetValue(main, hit);
-            Driver.Step(Host.kFrame);
+            AutoplayFrame(main);
             clicked |= Find<ClickObject>() != null;
             red |= Shown().Contains("line_red(Clone)");
         }
