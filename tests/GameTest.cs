@@ -76,6 +76,16 @@ public abstract class GameTest
         Driver.Step(Host.kFrame);
     }
 
+    protected static void Near(float expected, float actual)
+    {
+        Assert.Equal(expected, actual, 3);
+    }
+
+    protected static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True((expected - actual).magnitude < 1e-3f, $"expected ({expected.x}, {expected.y}, {expected.z}), got ({actual.x}, {actual.y}, {actual.z})");
+    }
+
     protected static T Find<T>() where T : Object
     {
         return (T)Object.FindObjectsOfType(typeof(T)).FirstOrDefault();

@@ -9,11 +9,6 @@ using Xunit;
 /// </summary>
 public class PartsTests : GameTest
 {
-    static void Near(float expected, float actual)
-    {
-        Assert.Equal(expected, actual, 3);
-    }
-
     static Icons LevelIcons(string level)
     {
         Load(level);

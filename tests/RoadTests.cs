@@ -12,11 +12,6 @@ public class RoadTests : GameTest
         return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
     }
 
-    static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True((expected - actual).magnitude < 1e-3f, $"expected ({expected.x}, {expected.y}, {expected.z}), got ({actual.x}, {actual.y}, {actual.z})");
-    }
-
     static float Heading(Transform transform)
     {
         return Mathf.Atan2(transform.forward.x, transform.forward.z) * Mathf.Rad2Deg;

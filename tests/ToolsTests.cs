@@ -9,16 +9,6 @@ using Xunit;
 /// </summary>
 public class ToolsTests : GameTest
 {
-    static void Near(float expected, float actual)
-    {
-        Assert.Equal(expected, actual, 3);
-    }
-
-    static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True((expected - actual).magnitude < 1e-3f, expected.x + " " + expected.y + " " + expected.z + " != " + actual.x + " " + actual.y + " " + actual.z);
-    }
-
     static void Press(params KeyCode[] keys)
     {
         foreach (KeyCode key in keys)
