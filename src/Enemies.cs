@@ -2,11 +2,15 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The level's enemies in offset order, one pool per kind. An unhit enemy strikes the hero as he
-/// draws level with it and leaves behind him; a hit one is taken away before he reaches it.
+/// The level's enemies in offset order, one pool per kind. An unhit enemy strikes the hero as its
+/// note fails (a bonus enemy as he draws level with it) and leaves behind him; a hit one is taken
+/// away before he reaches it.
 /// </summary>
 public class Enemies {
 	const int kPoolWarnLevel = 10;
+	// An enemy stands this far beyond its note, so its blow begins as the note fails at the line,
+	// before the hero's hit frame, which plays no sword hit while the damage weight is up.
+	const float kNoteBlowStart = 0.25f;
 	
 	LevelSetup levelSetup;
 	DynamicObjectPool[] pools;
@@ -42,9 +46,10 @@ public class Enemies {
 	}
 	
 	/// <summary>
-	/// The outs are the hero's impact while an unhit enemy is between the hero and kEnemyOffsetLimit
-	/// behind him: its blow's progress, and a weight that jumps to 1 as the blow lands (PlayerAnimator
-	/// starts an impact when the weight goes from 0 past 0.5) and falls back to 0.
+	/// The outs are the hero's impact while an unhit enemy is between its blow's start and
+	/// kEnemyOffsetLimit behind the hero: its blow's progress, and a weight that jumps to 1 as the
+	/// blow lands (PlayerAnimator starts an impact when the weight goes from 0 past 0.5) and falls
+	/// back to 0.
 	/// </summary>
 	public void Update(float currentOffset, float movementSpeed, out float damageNormalizedTime, out float damageWeight) {
 		Profiler.levelEnemies.Open();
@@ -70,9 +75,12 @@ public class Enemies {
 			}
 			
 			enemy.UpdateAnimation(localOffset, movementSpeed);
-			if (!enemy.IsHit() && localOffset < 0 && localOffset > MainController.kEnemyOffsetLimit) {
+			// The dragon's bonus enemies are judged at the hit frame, after this update, so theirs
+			// begins at the hero.
+			float blowStart = enemy.hasNote ? kNoteBlowStart : 0;
+			if (!enemy.IsHit() && localOffset < blowStart && localOffset > MainController.kEnemyOffsetLimit) {
 				striking = enemy;
-				damageNormalizedTime = localOffset / MainController.kEnemyOffsetLimit;
+				damageNormalizedTime = (blowStart - localOffset) / (blowStart - MainController.kEnemyOffsetLimit);
 				damageWeight = 1 - damageNormalizedTime;
 			}
 		}

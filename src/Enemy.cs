@@ -11,6 +11,8 @@ public class Enemy {
 	
 	public GameObject gameObject;
 	public float offset;
+	// Set by Icons for an enemy that comes with a note; the dragon's bonus enemies have none.
+	public bool hasNote;
 	
 	DynamicObjectPool pool;
 	int poolIndex;

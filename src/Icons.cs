@@ -144,6 +144,8 @@ public class Icons
         ai.position = hitAreaPosition;
         ai.rightSide = rightSide;
         ai.enemy = enemy;
+        if (enemy != null)
+            enemy.hasNote = true;
         ai.offset = offset;
         ai.star = star;
         icons.Add(ai);

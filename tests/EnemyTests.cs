@@ -29,7 +29,7 @@ public class EnemyTests : GameTest
         return new LevelEnemyInfo { enemyIndex = index, probability = probability };
     }
 
-    // Job 17: enemies in the level's colour come with the hit notes; pressed notes kill them, a missed one strikes the hero.
+    // Job 17: enemies in the level's colour come with the hit notes; pressed notes kill them with a sword hit, a missed one strikes the hero with no sword hit.
     [Fact]
     public void PressedNotesKillEnemiesAndAMissedOneStrikes()
     {
@@ -42,6 +42,8 @@ public class EnemyTests : GameTest
         Assert.True(main.icons.GetScore() > 0);
         Assert.Equal(0, Impacts());
         Assert.Equal(0, Driver.Vibrations);
+        Assert.Contains(Driver.Heard, clip => clip.StartsWith("sword_hit"));
+        int heard = Driver.Heard.Count;
         ScreenItem[] bodies = Driver.Visible().Where(item => item.name.EndsWith("Body")).ToArray();
         Assert.NotEmpty(bodies);
         Assert.All(bodies, body => Assert.Equal(Info().enemyDiffuse, body.color));
@@ -51,6 +53,7 @@ public class EnemyTests : GameTest
             Wait(Host.kFrame);
         }
         Assert.Equal(1, Impacts());
+        Assert.Equal(new[] { "note_missed", "impact" }, Driver.Heard.Skip(heard).SkipWhile(clip => clip != "note_missed").Select(clip => clip.TrimEnd('1', '2')).Distinct());
         Assert.Equal(1, Driver.Vibrations);
         Assert.True(main.player.animation["PlayerImpact"].enabled);
         Assert.Contains(Driver.Visible(), item => item.name == "blood(Clone)" && item.color.a > 0 && item.color.a <= 0.3f);
