@@ -16,6 +16,12 @@ public class PauseMenu : MonoBehaviour {
 	private bool bLeaving;
 	private bool bToMenu;
 	private float fLeaveTime;
+	// The pick the level started at; a challenge run raises GameSettings' difficulty as it goes.
+	private int iStartDifficulty;
+
+	void Start () {
+		iStartDifficulty = GameSettings.GetInstance().difficultyLevel;
+	}
 
 	public bool IsPaused () {
 		return m_Shown == pausePanel;
@@ -91,6 +97,7 @@ public class PauseMenu : MonoBehaviour {
 				if (bToMenu) {
 					Application.LoadLevel(0);
 				} else {
+					GameSettings.GetInstance().difficultyLevel = iStartDifficulty;
 					Application.LoadLevel("Level " + GameSettings.GetInstance().levelIndex);
 				}
 			}

@@ -12,7 +12,7 @@ public class ChallengeTests : GameTest
         return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
     }
 
-    // Job 21: an infinite run on Hard (autoplayed) speeds up with distance, draws note difficulty from the offset and rebuilds its pattern past the top level
+    // Job 21: an infinite run on Hard (autoplayed) speeds up with distance, draws note difficulty from the offset and rebuilds its pattern past the top level; restart goes back to the pick
     [Fact]
     public void InfiniteRunRisesToTheTopLevel()
     {
@@ -55,6 +55,14 @@ public class ChallengeTests : GameTest
         Assert.Equal(5, firstPatternTop);
         Assert.Equal(new[] { 1.8f, 2.15f, 2.5f, 2.85f }, speeds.Select(speed => (float)System.Math.Round(speed, 2)));
         Assert.DoesNotContain(Driver.Printed, line => line.StartsWith("Error"));
+
+        // Restart from the pause starts the run again at the picked difficulty.
+        Tap(240, 50);
+        Wait(1);
+        Tap(240, 70);
+        Wait(1.5f);
+        Assert.Equal(2, Driver.Printed.Count(line => line == "Scene: Level 1"));
+        Assert.Equal(3, settings.difficultyLevel);
     }
 
     // Rule: note difficulty is drawn from the ranges around the offset shifted by the level; speed steps up at the ranges' middles
