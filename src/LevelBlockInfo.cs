@@ -72,6 +72,16 @@ public class LevelBlockInfo : MonoBehaviour {
 	public void Init() {
 		Vector3 startPos, endPos;
 		ExtractPath.FindPath(gameObject, out path, out normals, out startPos, out endPos);
+		// FindPath answers in world space; the block keeps its data in its own space, so that it
+		// is the same wherever the block stands.
+		Matrix4x4 worldToLocal = transform.localToWorldMatrix.inverse;
+		Quaternion worldToLocalRotation = Quaternion.Inverse(transform.rotation);
+		for(int i=0; i<path.Length; ++i) {
+			path[i] = worldToLocal.MultiplyPoint3x4(path[i]);
+			normals[i] = worldToLocalRotation * normals[i];
+		}
+		startPos = worldToLocalRotation * startPos;
+		endPos = worldToLocalRotation * endPos;
 		
 		// Holds the count, not the last index; path needs at least two points for the segment
 		// lookups.

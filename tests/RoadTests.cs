@@ -118,17 +118,17 @@ public class RoadTests : GameTest
         Near(Quaternion.Euler(0, 60, 0) * Vector3.forward, copy.forward);
     }
 
-    // Job 28: ExtractPathTest2 moves the block to the origin and places a copy starting at its end
+    // Job 28: ExtractPathTest2 moves a turned block to the origin and places a copy starting at its end
     [Fact]
     public void ExtractPathTest2PlacesACopyAtTheEnd()
     {
-        GameObject road = (GameObject)Object.Instantiate(RoadBlocks.Build()[1].gameObject, new Vector3(4, 0, 7), Quaternion.identity);
+        GameObject road = (GameObject)Object.Instantiate(RoadBlocks.Build()[0].gameObject, new Vector3(4, 0, 7), Quaternion.Euler(0, 30, 0));
         road.name = "Road";
         new GameObject("Tool").AddComponent<ExtractPathTest2>().levelBlock = road.GetComponent<LevelBlockInfo>();
         Driver.Step(Host.kFrame);
         Near(Vector3.zero, road.transform.position);
         Transform copy = GameObject.Find("Road(Clone)").transform;
         Near(MeshEnd(road), copy.position);
-        Near(Quaternion.Euler(0, 30, 0) * Vector3.forward, copy.forward);
+        Near(Vector3.forward, copy.forward);
     }
 }
