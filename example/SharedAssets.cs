@@ -15,14 +15,15 @@ public static class SharedAssets
     public const float kPlayerClipLength = 40 / 30f;
 
     /// <summary>
-    /// Every clip that Data/PlayerAnimations.txt names, and PlayerImpact.
+    /// Every clip that Data/PlayerAnimations.txt names, PlayerImpact, and SwingBack2, which only
+    /// PlayerAnimationTest lists.
     /// </summary>
     public static readonly string[] playerClips = {
-        "RunRightLow", "RunRightHigh", "RunLeftLow", "RunLeftHigh",
-        "SwingToLeftLow", "SwingToLeftHigh", "SwingToRightLow", "SwingToRightHigh",
-        "HitRightLow", "HitRightHigh", "HitRightFailLow", "HitRightFailHigh",
-        "HitLeftLow", "HitLeftHigh", "HitLeftFailLow", "HitLeftFailHigh",
-        "BonusRight", "BonusLeft", "PlayerImpact"
+        "RunLow", "RunHigh", "Run2Low", "Run2High",
+        "SwingBack1Low", "SwingBack1High", "SwingForward1Low", "SwingForward1High",
+        "Hit1Low", "Hit1High", "Hit3Low", "Hit3High",
+        "Hit2Low", "Hit2High", "Hit4Low", "Hit4High",
+        "BonusRight", "BonusLeft", "PlayerImpact", "SwingBack2Low", "SwingBack2High"
     };
 
     public static void Build()

@@ -140,7 +140,7 @@ public class LevelTests : GameTest
     {
         MainController main = StartLevel(2);
         Assert.True(QueueEnd(main) > MainController.kMaxActionInitOffset);
-        Assert.True(main.player.animation["RunRightLow-0"].enabled);
+        Assert.True(main.player.animation["RunLow-0"].enabled);
         HashSet<ActionIcon> seen = new HashSet<ActionIcon>();
         for (int i = 0; i < 40 * 30; i++)
         {

@@ -72,20 +72,18 @@ public class ToolsTests : GameTest
         Near(0.5f, attack.normalizedTime);
     }
 
-    // Job 28: PlayerAnimationTest starts on Run2, a number key picks a pair and names the object, time wraps round.
+    // Job 28: PlayerAnimationTest on the level's player (before a level takes its clips) starts on Run2, a number key picks any pair of its list and names the object, time wraps round.
     [Fact]
     public void PlayerAnimationTestPicksPairsAndWraps()
     {
         Animation animation = null;
         Driver.RegisterScene("Player", () =>
         {
-            animation = Art.Quad("player").AddComponent<Animation>();
-            foreach (string name in new[] { "Run", "Run2", "Hit1", "Hit2", "Hit3", "Hit4", "SwingBack1", "SwingBack2", "SwingForward1" })
-            {
-                animation.AddClip(Art.Clip(name + "Low", 1), name + "Low");
-                animation.AddClip(Art.Clip(name + "High", 1), name + "High");
-            }
-            animation.gameObject.AddComponent<PlayerAnimationTest>();
+            SharedAssets.Build();
+            MainController main = Find<MainController>();
+            main.enabled = false;
+            animation = main.player.animation;
+            main.player.AddComponent<PlayerAnimationTest>();
         });
         Load("Player");
         Driver.Step(Host.kFrame);
@@ -105,6 +103,15 @@ public class ToolsTests : GameTest
         Press(KeyCode.RightArrow);
         Driver.Step(0.5f);
         Near(0.25f, high.normalizedTime);
+
+        // The player holds every pair of the tool's list.
+        for (KeyCode key = KeyCode.Alpha1; key <= KeyCode.Alpha9; key++)
+        {
+            Press(key);
+            Driver.Step(Host.kFrame);
+            Assert.True(animation[animation.name + "Low"].enabled && animation[animation.name + "High"].enabled);
+        }
+        Assert.Equal("SwingForward1", animation.name);
     }
 
     // Job 28: EnemyAnimationTest plays a copy of the enemy, weighs its Attack1 pair by the keys, and
