@@ -9,7 +9,7 @@ using System.Collections;
 public class Enemies {
 	const int kPoolWarnLevel = 10;
 	// An enemy stands this far beyond its note, so its blow begins as the note fails at the line,
-	// before the hero's hit frame, which plays no sword hit while the damage weight is up.
+	// by the hero's hit frame, which plays no sword hit while the damage weight is up.
 	const float kNoteBlowStart = 0.25f;
 	
 	LevelSetup levelSetup;
