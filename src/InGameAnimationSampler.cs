@@ -39,9 +39,10 @@ public class InGameAnimationSampler : MonoBehaviour
 				{
 					if (animation.wrapMode == WrapMode.Loop)
 					{
-						// Only animStartTime restarts on loop; m_fAnimationTime keeps growing, so
-						// normalizedTime rises past 1 and the frame is no longer wrapped.
+						// The time wraps back into the clip, so the loop plays from its start again.
 						animStartTime = Time.realtimeSinceStartup;
+						m_fAnimationTime %= animation.clip.length;
+						state.normalizedTime = m_fAnimationTime / animation.clip.length;
 					}
                     else if (bHideOnAnimationEnd == true)
                     {
@@ -67,7 +68,7 @@ public class InGameAnimationSampler : MonoBehaviour
 
 	public float GetAnimationTime()
 	{
-		return Time.realtimeSinceStartup - animStartTime;
+		return m_fAnimationTime;
 	}
 
 	public void EnableSamplingAndPlay(bool bEnable)

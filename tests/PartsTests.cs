@@ -115,8 +115,8 @@ public class PartsTests : GameTest
         Assert.Equal(5000, menuLoading.transform.Find("loading_quad").renderer.sharedMaterial.renderQueue);
     }
 
-    // Job 24 rules: last and first frame, speed and hide at the end while paused, the loading clip
-    // reversed, and a resumed pause panel hides once its clip is over.
+    // Job 24 rules: last and first frame, speed and hide at the end while paused, a loop wraps, the
+    // loading clip reversed, and a resumed pause panel hides once its clip is over.
     [Fact]
     public void SamplersSampleEndsKeepSpeedHideAndReverse()
     {
@@ -140,6 +140,10 @@ public class PartsTests : GameTest
         Assert.True(lost.renderer.enabled);
         Driver.Step(0.1f);
         Assert.False(lost.renderer.enabled);
+        lost.animation.wrapMode = WrapMode.Loop;
+        lost.EnableSamplingAndPlay(true);
+        Driver.Step(0.6f);
+        Near(0.1f, state.time);
 
         InGameLoadingAnimationSampler loading = pause.loadingAnimation;
         AnimationState take = loading.animation["Take 001"];
