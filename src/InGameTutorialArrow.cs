@@ -22,6 +22,7 @@ public class InGameTutorialArrow : MonoBehaviour
             // Each material shows one third of the texture, one strip per arrow type; reverse
             // mirrors it horizontally.
             material.mainTextureOffset = new Vector2(0, i / (float)materials.Length);
+            material.mainTextureScale = new Vector2(1, 1.0f / materials.Length);
             if (reverse)
             {
                 material.mainTextureScale = new Vector2(-1, 1.0f / materials.Length);

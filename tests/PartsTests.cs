@@ -243,6 +243,7 @@ public class PartsTests : GameTest
         Near(-1f, pressMaterial.mainTextureScale.x);
         GameObject follow = InGameTutorialArrow.SpawnArrow(icons.tutorialArrowPrefab, InGameTutorialArrow.Type.Follow, true, note.transform);
         Assert.Equal("tutorial_arrow_left", follow.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture.name);
+        Near(1 / 3f, follow.GetComponentInChildren<Renderer>().sharedMaterial.mainTextureScale.y);
         Near(-0.3f, follow.transform.localScale.y);
         Assert.Equal(2f, follow.animation["tutorial_arrow_bounce"].speed);
 
