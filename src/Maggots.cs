@@ -278,11 +278,11 @@ public class MaggotIcons {
 		
 		distanceVal -= offsetDelta;
 		
-		// Each enemy whose offset has been passed counts as hit only when the tracing error at
-		// that moment is under 0.5.
+		// Each enemy whose offset has been passed counts as hit only when the wave is held this
+		// frame and the tracing error at that moment is under 0.5.
 		while(nextEnemyHit < enemyOffsets.Length && currentGlobalOffset > enemyOffsets[nextEnemyHit])
 		{
-			if(Mathf.Abs(GetSuccessFactor()) < 0.5f) enemies[nextEnemyHit].SetIsHit();
+			if(fMaggotPressTime == 0 && Mathf.Abs(GetSuccessFactor()) < 0.5f) enemies[nextEnemyHit].SetIsHit();
 			nextEnemyHit++;
 		}
 		
@@ -302,6 +302,7 @@ public class MaggotIcons {
 				temp.z = kMaggotArrowLocalOffset;
 			}
 			
+			rightMaggotArrow.renderer.material = fMaggotPressTime == 0 && Mathf.Abs(fMaggotLineDiff) < 0.5f ? matMaggotArrowGreen : matMaggotArrowYellow;
 			if(temp.z > kGUIMaggotIconFadeStart) rightMaggotArrow.renderer.enabled = false;
 			else if(temp.z > kGUIMaggotIconFadeStart-kGUIMaggotIconFadeDistance && temp.z < kGUIMaggotIconFadeStart)
 			{
@@ -314,7 +315,6 @@ public class MaggotIcons {
 				rightMaggotArrow.renderer.material.color = new Color(1,1,1,1);
 			}
 			
-			rightMaggotArrow.renderer.material = fMaggotPressTime == 0 && Mathf.Abs(fMaggotLineDiff) < 0.5f ? matMaggotArrowGreen : matMaggotArrowYellow;
 			rightMaggotArrow.transform.position = temp;
 			// 57.29578 converts radians to degrees, so the arrow tilts with the tracing error.
 			rightMaggotArrow.transform.localEulerAngles = new Vector3(0.0f, 270.0f, bMaggotLineRequired ? (fMaggotLineDiff * 57.29578f) * -0.5f + 180.0f : 180.0f); 

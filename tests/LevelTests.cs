@@ -433,30 +433,37 @@ public class LevelTests : GameTest
         Assert.Equal(0, Lamps());
     }
 
-    // Rule: held far off the wave the arrow stays yellow, the loop is at its quietest, and the bonus enemies are not hit but strike.
+    // Rule: held far off the wave the arrow stays yellow, the loop is at its quietest, and the bonus enemies are not hit but strike; so they do when the screen is never touched.
     [Fact]
     public void BonusEnemiesNeedTheWaveTraced()
     {
-        MainController main = StartLevel(2);
-        Until(main, () => Shown().Contains("star_power_text"));
-        MaggotIcons dragon = main.icons.maggotIcons;
-        Enemy[] bonus = (Enemy[])Get(dragon, "enemies");
-        int impacts = Impacts();
         List<float> volumes = new List<float>();
-        Until(main, () =>
+        foreach (bool held in new[] { true, false })
         {
-            if (Input.GetMouseButton(0) && Loop("dragon_loop") != null)
+            MainController main = StartLevel(2);
+            Until(main, () => Shown().Contains("star_power_text"));
+            MaggotIcons dragon = main.icons.maggotIcons;
+            Enemy[] bonus = (Enemy[])Get(dragon, "enemies");
+            int impacts = Impacts();
+            Until(main, () =>
             {
-                volumes.Add(Loop("dragon_loop").volume);
-            }
-            Trace(dragon, false);
-            Assert.NotEqual("dragon_arrow_green", Item("dragon_arrow(Clone)")?.texture);
-            return !Shown().Contains("star_power_text");
-        });
+                if (Input.GetMouseButton(0) && Loop("dragon_loop") != null)
+                {
+                    volumes.Add(Loop("dragon_loop").volume);
+                }
+                if (held)
+                {
+                    Trace(dragon, false);
+                }
+                Assert.NotEqual("dragon_arrow_green", Item("dragon_arrow(Clone)")?.texture);
+                return !Shown().Contains("star_power_text");
+            });
+            Assert.All(bonus, enemy => Assert.False(enemy.IsHit()));
+            Assert.True(Impacts() > impacts);
+            Driver.PointerUp();
+        }
         Assert.NotEmpty(volumes);
         Assert.All(volumes, volume => Assert.Equal(0.3f, volume, 4));
-        Assert.All(bonus, enemy => Assert.False(enemy.IsHit()));
-        Assert.True(Impacts() > impacts);
     }
 
     // Job 22: in the lite edition, as its menu marks it, the level draws the store banner, and a tap on it opens the store page.
