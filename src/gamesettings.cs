@@ -115,7 +115,8 @@ public class GameSettings
                 float fHalfRange = (fDifficultyRanges[i * 2 + 1] - fDifficultyRanges[i * 2])*0.5f;
 
                 // tilt with fraction
-                float fRangeProb = 1-Mathf.Abs(fDifficultyRanges[i * 2] + fHalfRange - fOffset) / fHalfRange;
+                // The unlimited range has no centre, so it keeps a full weight.
+                float fRangeProb = fDifficultyRanges[i * 2 + 1] == -1 ? 1 : 1-Mathf.Abs(fDifficultyRanges[i * 2] + fHalfRange - fOffset) / fHalfRange;
                 fProbSum += fRangeProb;
                 difficultLevels.Add(new ChallengeDifficultyNode(fRangeProb,i));
             }

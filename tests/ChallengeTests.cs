@@ -73,6 +73,9 @@ public class ChallengeTests : GameTest
         settings.difficultyLevel = 0;
         Assert.Equal(new[] { 0, 1 }, Draws(settings, 10));
         Assert.Equal(new[] { 4, 5 }, Draws(settings, 600));
+        // Hard shifts 100 to 575: level 4 weighs 1 - 50 / 375, the unlimited top level 1, so about 54 % draw a 5.
+        settings.difficultyLevel = 3;
+        Assert.InRange(Enumerable.Range(0, 1000).Count(i => settings.GenerateChallengeDifficultyFromOffset(100) == 5), 480, 600);
         settings.difficultyLevel = 5;
         Assert.Equal(new[] { 5 }, Draws(settings, 10));
         Assert.Equal(1.8f, settings.GetChallengeMovementSpeedFromOffset(50), 3);
