@@ -104,12 +104,12 @@ public class PlayerAnimator : MonoBehaviour
     {
         // Positions kHalfLoop apart count as the same run pose, so both are folded into the first
         // half loop.
-        if (lastLoopPosition > kHalfLoop)
+        if (lastLoopPosition >= kHalfLoop)
         {
             lastLoopPosition -= kHalfLoop;
         }
 
-        if (targetLoopPosition > kHalfLoop)
+        if (targetLoopPosition >= kHalfLoop)
         {
             targetLoopPosition -= kHalfLoop;
         }
@@ -238,7 +238,10 @@ public class PlayerAnimator : MonoBehaviour
                     {
                         Debug.LogError("There was no regular icon before. Check the config.");
                     }
-                    lastActionIcon.enemy = enemy;
+                    else
+                    {
+                        lastActionIcon.enemy = enemy;
+                    }
                 }
             }
             // A hidden icon sets this to null, so each hidden hit must directly follow a visible
@@ -306,9 +309,8 @@ public class PlayerAnimator : MonoBehaviour
                 // About two thirds of runs go right.
                 pi0.rightSide = UnityEngine.Random.value > 0.33f;
                 pi0.randomNumber1 = Rand.RandInt(1000);
-                // Every dragon step is matched against the same lastEndQuarter, which is not
-                // updated between steps.
-                InsetAction(ref lastActionEndOffset, ref lastActionEndPositionInLoop, lastEndQuarter, pi0, enemies);
+                // Each dragon step starts from the quarter that the step before it ended in.
+                InsetAction(ref lastActionEndOffset, ref lastActionEndPositionInLoop, ref lastEndQuarter, pi0, enemies);
             }
 
             float dragonStart = -1;
@@ -320,7 +322,7 @@ public class PlayerAnimator : MonoBehaviour
                 pi0.animationType = AnimationPattern.AnimationType.Hit;
                 pi0.rightSide = UnityEngine.Random.value > 0.2f; // 80% right hits
                 pi0.randomNumber1 = Rand.RandInt(1000);
-                InsetAction(ref lastActionEndOffset, ref lastActionEndPositionInLoop, lastEndQuarter, pi0, enemies);
+                InsetAction(ref lastActionEndOffset, ref lastActionEndPositionInLoop, ref lastEndQuarter, pi0, enemies);
                 // After the first hit, the last action is the hit itself, not any swing or run
                 // inserted before it.
                 if (i == 0)
@@ -345,7 +347,7 @@ public class PlayerAnimator : MonoBehaviour
                 pi0.animationType = AnimationPattern.AnimationType.Run;
                 pi0.rightSide = UnityEngine.Random.value > 0.33f;
                 pi0.randomNumber1 = Rand.RandInt(1000);
-                InsetAction(ref lastActionEndOffset, ref lastActionEndPositionInLoop, lastEndQuarter, pi0, enemies);
+                InsetAction(ref lastActionEndOffset, ref lastActionEndPositionInLoop, ref lastEndQuarter, pi0, enemies);
             }
 
             // These arrays keep the order in which the enemies were added.
@@ -367,7 +369,7 @@ public class PlayerAnimator : MonoBehaviour
         else
         {
             AnimationPattern.PatternItem pi = animationPattern.Next();
-            InsetAction(ref lastActionEndOffset, ref lastActionEndPositionInLoop, lastEndQuarter, pi, null);
+            InsetAction(ref lastActionEndOffset, ref lastActionEndPositionInLoop, ref lastEndQuarter, pi, null);
         }
 
         return true;
@@ -375,9 +377,9 @@ public class PlayerAnimator : MonoBehaviour
 
     /// <summary>
     /// Appends one pattern item at offset. Afterwards lastLoopPosition is taken from the last added
-    /// action, folded into the range from 0 to kDoubleLoop.
+    /// action, folded into the range from 0 to kDoubleLoop, and lastQuarter is its end quarter.
     /// </summary>
-    void InsetAction(ref float offset, ref float lastLoopPosition, sbyte lastQuarter, AnimationPattern.PatternItem pi, ArrayList outputEnemies)
+    void InsetAction(ref float offset, ref float lastLoopPosition, ref sbyte lastQuarter, AnimationPattern.PatternItem pi, ArrayList outputEnemies)
     {
         if (pi.animationType == AnimationPattern.AnimationType.Swing)
         {
@@ -444,6 +446,7 @@ public class PlayerAnimator : MonoBehaviour
         // This reads whichever action was appended last, including filler runs and swings.
         PlayerAction tmpAction = (PlayerAction)actions[actions.Count - 1];
         lastLoopPosition = Mathf.Repeat(tmpAction.end, kDoubleLoop);
+        lastQuarter = tmpAction.animation.endQuarter;
     }
 
     // Init array of actions in the beginning
