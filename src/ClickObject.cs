@@ -31,6 +31,7 @@ public class ClickObject : MonoBehaviour
 			float t = deltaTime / fadeTime;
 			if (t > 1.0f)
 			{
+				GameObject.Destroy(material);
 				GameObject.Destroy(gameObject);
 				return;
 			}

@@ -48,7 +48,8 @@ public class MenuCameraAnimator : MonoBehaviour {
 		logoPositions = new Vector3[cameraData.Length];
 		// The logo is moved 40 units off to the left at node 0 and stays in place at every other
 		// node.
-		logoPositions[0] = nominalLogoPos - Vector3.right * 40f;
+		if(logoPositions.Length > 0)
+			logoPositions[0] = nominalLogoPos - Vector3.right * 40f;
 		for(int i = 1; i < logoPositions.Length; i++)
 			logoPositions[i] = nominalLogoPos;
 

@@ -663,6 +663,7 @@ public class MenuController : MonoBehaviour {
 		if(bChapterScrolling)
 		{
 			ManageChapterScrolling();
+			bLastFramePressed = false;
 			return;
 		}
 		

@@ -63,6 +63,7 @@ public class StarPowerCone : MonoBehaviour
 				// Example: a speed of 0.7 keeps the cone for about 0.71 seconds.
 				if (time > 0.5f)
 				{
+						Destroy (material);
 						Destroy (gameObject);
 				}
 		}
