@@ -55,6 +55,7 @@ public class GUILine : MonoBehaviour
         {
             // Alpha is 1 - 2t, so it reaches zero at exactly the 0.5 s destroy point; at 0.25 s
             // alpha is 0.5.
+            Destroy(renderer.material);
             Destroy(gameObject);
         }
 

@@ -83,6 +83,11 @@ public class GUIProgressQuad : MonoBehaviour
         {
             for (int i = 0; i < guiQuads.Length; ++i)
             {
+                // The shown quads' faded material copies go with them.
+                if (i < iQuadNumber)
+                {
+                    Destroy(guiQuads[i].GetComponent<Renderer>().material);
+                }
                 Destroy(guiQuads[i]);
             }
 
