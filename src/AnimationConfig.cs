@@ -41,7 +41,7 @@ public class PlayerAnimation
 	// run, swings and hits
 	public bool hasHit;
     public float start;
-	public float  end = 40;
+	public float  end = PlayerAnimator.kDoubleLoop;
 	public float loopCount = 1;
     public sbyte startQuarter;
     public sbyte endQuarter;
@@ -335,7 +335,7 @@ public class AnimationConfig
                     if (animation.start >= animation.end)
                         Debug.LogError("Invalid start/end: " + animation.start + " < " + animation.end);
                     // A loop is 40 frames long, so with loopCount 2 the end may be at most 80.
-                    if (animation.end > animation.loopCount * 40)
+                    if (animation.end > animation.loopCount * PlayerAnimator.kDoubleLoop)
                         Debug.LogError("End is out of bounds: " + animation.end);
                 }
 				else if(args[0] == "Icon:")

@@ -213,7 +213,7 @@ public class Icons
         }
 
         // count unused icons
-        for (; countedIcons < icons.Count && (((ActionIcon)icons[countedIcons]).offset - currentOffset) < 0.1f; countedIcons++)
+        for (; countedIcons < icons.Count && (((ActionIcon)icons[countedIcons]).offset - currentOffset) < MainController.kHitMinOffset; countedIcons++)
         {
             ActionIcon ai = (ActionIcon)icons[countedIcons];
             if (ai.pressed)
@@ -272,7 +272,7 @@ public class Icons
                 score += scoreFactor * ai.GetScore();
                 guiMainPanel.SetScoreValue(score);
 
-                successRate += 0.04f;
+                successRate += ActionIcon.kSuccessRate;
                 // Only a negative success rate shows as blood; positive values display as zero.
                 guiMainPanel.UpdateBloodValue(successRate > 0 ? 0 : -successRate);
                 guiMainPanel.EnableMultiplier(scoreFactor);
@@ -324,7 +324,7 @@ public class Icons
             float localOffset = ai.offset - currentOffset;
 
             // destroy note
-            float t = (localOffset - 0.1f) / 7.9f;
+            float t = (localOffset - MainController.kHitMinOffset) / (MainController.kHitShowOffset - MainController.kHitMinOffset);
             if (t > 1)
             {
                 break;
@@ -355,7 +355,7 @@ public class Icons
                 ai.icon.transform.localScale = new Vector3(iconScale, iconScale, iconScale);
                 // Within the hit window the note grows and cycles its ready materials; the
                 // tutorial arrow is spawned only once per note.
-                if (localOffset > 0.1f && localOffset < 2.2f && !ai.pressed)
+                if (localOffset > MainController.kHitMinOffset && localOffset < MainController.kHitMaxOffset && !ai.pressed)
                 {
                     if (!ai.tutorialArrowAssigned)
                     {
@@ -397,7 +397,7 @@ public class Icons
                 {
                     // A note that passes the line unpressed fails once; a failed star also strips
                     // the star from the star notes that follow.
-                    if (localOffset < 0.1f && !ai.pressed && !ai.failed)
+                    if (localOffset < MainController.kHitMinOffset && !ai.pressed && !ai.failed)
                     {
                         if (ai.star)
                         {
@@ -423,7 +423,7 @@ public class Icons
         foreach (ActionIcon ai in icons)
         {
             float localOffset = ai.offset - currentOffset;
-            if (localOffset >= 0.1f && !ai.pressed)
+            if (localOffset >= MainController.kHitMinOffset && !ai.pressed)
             {
                 if (localOffset > 1.78f)
                 {
@@ -598,11 +598,11 @@ public class Icons
             float localOffset = ai.offset - currentOffset;
             // Only the first matching unpressed note inside the 0.1..2.2 window is hit; scoring
             // happens later in UpdateUI.
-            if (localOffset < 0.1f || ai.pressed)
+            if (localOffset < MainController.kHitMinOffset || ai.pressed)
             {
                 continue;
             }
-            if (localOffset > 2.2f)
+            if (localOffset > MainController.kHitMaxOffset)
             {
                 break;
             }
@@ -680,7 +680,7 @@ public class Icons
         }
 
         streakForScoreFactor = 0;
-        successRate -= 0.08f;
+        successRate -= ActionIcon.kFailRate;
         guiMainPanel.UpdateBloodValue(successRate > 0 ? 0 : -successRate);
         guiMainPanel.EnableMultiplier(scoreFactor);
     }
@@ -758,7 +758,7 @@ public class Icons
         foreach (ActionIcon ai in icons)
         {
             localOffset = ai.offset - currentOffset;
-            if (localOffset > 0.1f)
+            if (localOffset > MainController.kHitMinOffset)
             {
                 pressed = ai.pressed;
                 return true;

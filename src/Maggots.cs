@@ -207,7 +207,7 @@ public class MaggotIcons {
 		maggotLineRed = (GameObject)(Object.Instantiate(templateMaggotLineRed));
 		
 		// The line and the red line share position and scale, and only their alpha differs.
-		maggotLine.transform.position = maggotLineRed.transform.position = Icons.GetGUIPosition(rightSidedMaggot, 0, 6.7f);
+		maggotLine.transform.position = maggotLineRed.transform.position = Icons.GetGUIPosition(rightSidedMaggot, 0, Icons.kGUILinesZ);
 		maggotLine.transform.localScale = maggotLineRed.transform.localScale = new Vector3(12.0f,1.45f,4.0f);
 		
 		rightMaggotArrow = (GameObject)(Object.Instantiate(templateMaggotArrow));
@@ -244,7 +244,7 @@ public class MaggotIcons {
 		InitLocalObjects(distanceVal);
 
 		dragonHead = (GameObject)(Object.Instantiate(templateMaggotHead));
-		dragonHead.transform.position = Icons.GetGUIPosition(bRight, 0, distanceVal+points.controlPoints[0].x+3.2f);
+		dragonHead.transform.position = Icons.GetGUIPosition(bRight, 0, distanceVal+points.controlPoints[0].x+Icons.kGUIButtonZ);
 		dragonHead.transform.localScale = new Vector3(4.0f, 4.0f, 4.0f);
 		dragonHead.renderer.material.renderQueue = 3007;
 		
@@ -253,7 +253,7 @@ public class MaggotIcons {
 		for(int i=0; i<points.GetElementNum()-1; ++i)
 		{
 			GameObject newMaggotIcon = (GameObject)(Object.Instantiate(templateMaggotIcon));
-			newMaggotIcon.transform.position = Icons.GetGUIPosition(bRight, 0, distanceVal + points.controlPoints[i+1].x+3.2f);
+			newMaggotIcon.transform.position = Icons.GetGUIPosition(bRight, 0, distanceVal + points.controlPoints[i+1].x+Icons.kGUIButtonZ);
 			newMaggotIcon.transform.localScale = new Vector3(2, 2, 2);
 			newMaggotIcon.renderer.material.renderQueue = 3007;
 			hitIconPool.Add(newMaggotIcon);
@@ -316,8 +316,8 @@ public class MaggotIcons {
 			}
 			
 			rightMaggotArrow.transform.position = temp;
-			// 57.29578 converts radians to degrees, so the arrow tilts with the tracing error.
-			rightMaggotArrow.transform.localEulerAngles = new Vector3(0.0f, 270.0f, bMaggotLineRequired ? (fMaggotLineDiff * 57.29578f) * -0.5f + 180.0f : 180.0f); 
+			// The arrow tilts with the tracing error.
+			rightMaggotArrow.transform.localEulerAngles = new Vector3(0.0f, 270.0f, bMaggotLineRequired ? (fMaggotLineDiff * Mathf.Rad2Deg) * -0.5f + 180.0f : 180.0f); 
 			rightMaggotArrow.renderer.material.renderQueue = 3008;
 		}
 		
@@ -341,7 +341,7 @@ public class MaggotIcons {
 		maggotLineRed.transform.position = temp;
 		
 		tempVec2 = maggotPoints.GetSlopeValueAtOffset(fTimeDiff+(iElements-1)*fStep);
-		dragonHead.transform.localEulerAngles = new Vector3(0.0f, 270.0f, Mathf.Atan2(-tempVec2.x, -tempVec2.y) * 57.29578f);
+		dragonHead.transform.localEulerAngles = new Vector3(0.0f, 270.0f, Mathf.Atan2(-tempVec2.x, -tempVec2.y) * Mathf.Rad2Deg);
 		temp = dragonHead.transform.position;
 		
 		// Fires once, on the frame the head crosses z 8.
@@ -381,7 +381,7 @@ public class MaggotIcons {
 			GameObject newMaggotIcon = (hitIconPool[i] as GameObject);
 			
 			tempVec2 = maggotPoints.GetSlopeValueAtOffset(fTimeDiff+(iElements-2-i)*fStep);
-			newMaggotIcon.transform.localEulerAngles = new Vector3(0.0f, 270.0f, Mathf.Atan2(-tempVec2.x, -tempVec2.y) * 57.29578f);
+			newMaggotIcon.transform.localEulerAngles = new Vector3(0.0f, 270.0f, Mathf.Atan2(-tempVec2.x, -tempVec2.y) * Mathf.Rad2Deg);
 			
 			temp = newMaggotIcon.transform.position;
 			temp.z -= offsetDelta;

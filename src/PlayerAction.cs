@@ -6,7 +6,7 @@ internal class PlayerAction {
 	public float offset;
 
 	public float start;
-	public float end = 40;
+	public float end = PlayerAnimator.kDoubleLoop;
 	private int stateIndex = -2;
 
 	UnityEngine.AnimationState stateBonus;
@@ -27,7 +27,7 @@ internal class PlayerAction {
 	}
 	
 	public float GetTotalFrames() {
-		return animation.loopCount*40;
+		return animation.loopCount*PlayerAnimator.kDoubleLoop;
 	}
 	
 	/// <summary>
@@ -81,7 +81,7 @@ internal class PlayerAction {
 	
 	public float GetLengthOffset() {
 		// Action length in offset units at 0.1 per frame; start 0, end 40 gives 4.
-		return (end-start)*0.1f;
+		return (end-start)*PlayerAnimator.kOffsetPerAnimationFrame;
 	}
 
 	public void AddAnimations_(Animation animationComponent, AnimationDebugOutput debugOutput) {
@@ -93,6 +93,6 @@ internal class PlayerAction {
 	}
 	
 	public float GetOffset(float frame, float currentOffset) {
-		return currentOffset + (frame-start)*0.1f;
+		return currentOffset + (frame-start)*PlayerAnimator.kOffsetPerAnimationFrame;
 	}
 }

@@ -279,7 +279,7 @@ public class PlayerAnimator : MonoBehaviour
             lastAction = (PlayerAction)actions[actions.Count - 1];
             lastActionEndOffset = lastAction.offset + lastAction.GetLengthOffset();
 
-            if (lastActionEndOffset > currentOffset + 11.25f)
+            if (lastActionEndOffset > currentOffset + MainController.kMaxActionInitOffset)
             {
                 return false;
             }

@@ -111,9 +111,9 @@ public class RoadBuilder
 
 				// Keeps the road built 25 ahead and drops at most one block per call once it ends
 				// 2.5 behind.
-				if (blocks.Count == 0 || ((RoadBlock)blocks [blocks.Count - 1]).endOffset < currentOffset + 25)
+				if (blocks.Count == 0 || ((RoadBlock)blocks [blocks.Count - 1]).endOffset < currentOffset + MainController.kVisibleRoadLimit)
 				{
-						GetBlock (currentOffset + 25);
+						GetBlock (currentOffset + MainController.kVisibleRoadLimit);
 				}
 
 				if (blocks.Count > 0)
