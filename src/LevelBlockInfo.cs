@@ -83,15 +83,14 @@ public class LevelBlockInfo : MonoBehaviour {
 		startPos = worldToLocalRotation * startPos;
 		endPos = worldToLocalRotation * endPos;
 		
-		// Holds the count, not the last index; path needs at least two points for the segment
-		// lookups.
-		int lastIdx = path.Length;
+		// path needs at least two points for the segment lookups.
+		int pathLength = path.Length;
 		
 		Vector3 matStartPos = path[0];
-		Vector3 matEndPos = path[lastIdx-1];
+		Vector3 matEndPos = path[pathLength-1];
 		
 		Vector3 matStartDev = normals[0];
-		Vector3 matEndDev = normals[lastIdx-1];
+		Vector3 matEndDev = normals[pathLength-1];
 		
 		matStartInverse = new Matrix4x4();
 		matStartInverse.SetTRS(matStartPos, Quaternion.LookRotation(-Vector3.Cross(startPos, matStartDev), -matStartDev), Vector3.one);

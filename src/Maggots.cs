@@ -180,7 +180,7 @@ public class MaggotIcons {
 	private float[] enemyOffsets;
 	private int nextEnemyHit;
 	
-	private InGameTutorialArrowCounter temp_tutorialArrowCounter;
+	private InGameTutorialArrowCounter tutorialArrowCounter;
 	
 	public void DestroyObjects() {
 		// Guards against destroying twice, since the flag starts true.
@@ -239,7 +239,7 @@ public class MaggotIcons {
 		
 		fMaggotPressTime = 1.0f;
 		
-		temp_tutorialArrowCounter = tutorialArrowCounter;
+		this.tutorialArrowCounter = tutorialArrowCounter;
 		
 		InitLocalObjects(distanceVal);
 
@@ -348,7 +348,7 @@ public class MaggotIcons {
 		if(temp.z > 8.0f && temp.z - offsetDelta < 8.0f)
 		{
 			AudioPlayer.GetInstance().PlaySingle(dragonStart, 1.0f);
-			tutorialArrow = temp_tutorialArrowCounter.SpawnArrow(rightSidedMaggot, rightMaggotArrow.transform, InGameTutorialArrow.Type.Follow);
+			tutorialArrow = tutorialArrowCounter.SpawnArrow(rightSidedMaggot, rightMaggotArrow.transform, InGameTutorialArrow.Type.Follow);
 			// The loop starts silent; OnClickHeld raises its volume.
 			dragonLoopSource = AudioPlayer.GetInstance().PlayLoop(dragonLoop, 0.0f);
 		}

@@ -296,12 +296,12 @@ public class MainController : MonoBehaviour
         // all use the same frame offset.
         this.UpdatePositions();
 
-        float currentXOffset, currentEnemyIconOffset;
+        float damageNormalizedTime, damageWeight;
 
         this.enemies.Update(this.currentOffset, 
                             this.movementSpeed, 
-                            out currentXOffset, 
-                            out currentEnemyIconOffset);
+                            out damageNormalizedTime, 
+                            out damageWeight);
 
         Profiler.levelUI.Open();
         this.icons.UpdateUI(this.currentOffset, deltaOffset);
@@ -315,8 +315,8 @@ public class MainController : MonoBehaviour
         // ----- UPDATE PLAYERLOCATION, UPDATE CAMERA, AND UPDATE SPRITE SO THEY DONT CONFLICT
         bool hasReachedEnd = playerAnimator.Update(deltaOffset, 
                                                    this.currentOffset, 
-                                                   currentEnemyIconOffset, 
-                                                   currentXOffset, 
+                                                   damageWeight, 
+                                                   damageNormalizedTime, 
                                                    this.icons, 
                                                    this.targetHitPosition);
 

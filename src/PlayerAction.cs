@@ -84,7 +84,7 @@ internal class PlayerAction {
 		return (end-start)*PlayerAnimator.kOffsetPerAnimationFrame;
 	}
 
-	public void AddAnimations_(Animation animationComponent, AnimationDebugOutput debugOutput) {
+	public void AddAnimations(Animation animationComponent, AnimationDebugOutput debugOutput) {
 		animation.GetAnimationStates(animationComponent, out stateBonus, out stateLow, out stateHigh, out failStateLow, out failStateHigh, out stateIndex);
 	}
 	

@@ -652,7 +652,7 @@ public class PlayerAnimator : MonoBehaviour
                 if (!action.IsEnabled())
                 {
                     // Clips are added to the component only when an action first becomes active.
-                    action.AddAnimations_(animation, debugOutput);
+                    action.AddAnimations(animation, debugOutput);
                 }
                 action.SetEnabled(enabled);
             }
