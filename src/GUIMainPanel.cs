@@ -55,17 +55,14 @@ public class GUIMainPanel : MonoBehaviour {
 
         // Adjust multiplier [queue].
         guiMainPanelMultiplier_x2.GetComponent<Renderer>().material.color   = new Color(1.0f, 1.0f, 1.0f, 0.3f);
-		Material multiplierMaterial = guiMainPanelMultiplier_x2.GetComponent<Renderer>().material;
-        multiplierMaterial.renderQueue  = 3004;
+        guiMainPanelMultiplier_x2.GetComponent<Renderer>().material.renderQueue  = 3004;
 
 
         guiMainPanelMultiplier_x3.GetComponent<Renderer>().material.color   = new Color(1.0f, 1.0f, 1.0f, 0.3f);
-		multiplierMaterial = guiMainPanelMultiplier_x3.GetComponent<Renderer>().material;
-        multiplierMaterial.renderQueue          = 3004;
+        guiMainPanelMultiplier_x3.GetComponent<Renderer>().material.renderQueue          = 3004;
 
         guiMainPanelMultiplier_x4.GetComponent<Renderer>().material.color    = new Color(1.0f, 1.0f, 1.0f, 0.3f);
-		multiplierMaterial = guiMainPanelMultiplier_x4.GetComponent<Renderer>().material;
-        multiplierMaterial.renderQueue          = 3004;
+        guiMainPanelMultiplier_x4.GetComponent<Renderer>().material.renderQueue          = 3004;
 
         // Adjust counter [queue].
         for (int i = 0; i < guiMainPanelCounter.Length; ++i)

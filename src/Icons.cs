@@ -376,7 +376,7 @@ public class Icons
                         ai.readyAnimationTime += Time.deltaTime * (2.0f + ai.readyAnimationTime*2.0f);
                         if (ai.readyAnimationTime < 1)
                         {
-                            readyIconScale = Mathf.Lerp(iconScale, magicScale, ai.readyAnimationTime) + ((float)Mathf.Sin(ai.readyAnimationTime*4*Mathf.PI-Mathf.PI/2)+1f)*0.5f*(1-ai.readyAnimationTime);
+                            readyIconScale = Mathf.Lerp(iconScale, magicScale, ai.readyAnimationTime) + (Mathf.Sin(ai.readyAnimationTime*4*Mathf.PI-Mathf.PI/2)+1f)*0.5f*(1-ai.readyAnimationTime);
                         }
                         else
                         {

@@ -194,8 +194,7 @@ public class MaggotIcons {
 		
 		for(int i=0; i<hitIconPool.Count; ++i)
 		{
-			GameObject hitIcon = (hitIconPool[i] as GameObject);
-			Object.Destroy(hitIcon);
+			Object.Destroy(hitIconPool[i]);
 		}
 		
 		bMaggotDestroyed = true;
@@ -378,7 +377,7 @@ public class MaggotIcons {
 		// Move towards the player
 		for(int i=0; i<iElements-1; ++i)
 		{
-			GameObject newMaggotIcon = (hitIconPool[i] as GameObject);
+			GameObject newMaggotIcon = hitIconPool[i];
 			
 			tempVec2 = maggotPoints.GetSlopeValueAtOffset(fTimeDiff+(iElements-2-i)*fStep);
 			newMaggotIcon.transform.localEulerAngles = new Vector3(0.0f, 270.0f, Mathf.Atan2(-tempVec2.x, -tempVec2.y) * Mathf.Rad2Deg);

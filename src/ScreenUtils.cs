@@ -17,7 +17,7 @@ public class ScreenUtils
 
 	public static float GetScreenAspectRatio()
 	{
-		return (float) Screen.width / (float) Screen.height;
+		return (float) Screen.width / Screen.height;
 	}
 
 	public static void Scale(ref Rect r)
@@ -48,9 +48,9 @@ public class ScreenUtils
 	{
 		Vector2 v = Input.mousePosition;
 		
-		v.y = v.y / (float) Screen.height * 320;
+		v.y = v.y / Screen.height * 320;
 		// Scales by height only and recentres x on 240, so wider screens map beyond 0..480.
-		v.x = (v.x - Screen.width / 2) / (float) Screen.height * 320 + 240;
+		v.x = (v.x - Screen.width / 2) / Screen.height * 320 + 240;
 		
 		return v;
 	}
