@@ -15,7 +15,7 @@ public class GUIProgressQuad : MonoBehaviour
     public GameObject[] guiQuads;               // List of created quads.
 
 
-    private int iQuadNumber;                    // Number of quads in 'guiQuad' arrays.
+    private int iQuadNumber;                    // Number of quads in 'guiQuads' array.
     private float fTimer;                       // Lifetime timer variable.
 
 

@@ -58,7 +58,7 @@ public class SwordTrail : MonoBehaviour
 						}
 				}
 
-				// add new trans point to beginning every BONE_DELTA_TIME
+				// add new trans point to beginning every kBoneDeltaTime
 				TransformInfo ti = (TransformInfo)trans [0];
 				if (ti.time <= Time.time - kBoneDeltaTime)
 				{
