@@ -36,7 +36,7 @@ public class PlayerAnimation
     public AnimationClip clipHigh;
     public AnimationClip failClipLow;
     public AnimationClip failClipHigh;
-    public LevelIcons[] levelIcons = new LevelIcons[6];
+    public LevelIcons[] levelIcons = new LevelIcons[GameSettings.kDifficultyLevelCount];
 
 	// run, swings and hits
 	public bool hasHit;

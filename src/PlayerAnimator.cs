@@ -187,7 +187,7 @@ public class PlayerAnimator : MonoBehaviour
         if (isStarIcon)
         {
             // A star strike is one level harder, capped at 5.
-            preferableDifficulty = Math.Min(preferableDifficulty + 1, 5);
+            preferableDifficulty = Math.Min(preferableDifficulty + 1, GameSettings.kDifficultyLevelCount - 1);
         }
         IconInfo[] iconInfos = action.animation.GetIcons(preferableDifficulty);
         // Update reads the icon set for this same difficulty when timing hit sounds.
